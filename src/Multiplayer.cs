@@ -8,6 +8,7 @@ public class Multiplayer : MonoBehaviour {
     public Rigidbody rb;
     public Rigidbody rb2;
     public GameObject user;
+    public string server = "https://game-server.example:43015";
     Dictionary<string, long> players3 = new Dictionary<string, long>();
     string key;
     float time;
@@ -17,11 +18,11 @@ public class Multiplayer : MonoBehaviour {
         StartCoroutine(get_key());
     }
     IEnumerator get_key() {
-        UnityWebRequest ver = UnityWebRequest.Get("https://game-server.example:43015/ver.txt");
+        UnityWebRequest ver = UnityWebRequest.Get(server + "/ver.txt");
         yield return ver.SendWebRequest();
         if (ver.downloadHandler.text.ToString() != "13")
             Application.Quit();
-        UnityWebRequest key = UnityWebRequest.Get("https://game-server.example:43015/join");
+        UnityWebRequest key = UnityWebRequest.Get(server + "/join");
         yield return key.SendWebRequest();
         if (key.isNetworkError || key.responseCode != 200)
             Application.Quit();
@@ -31,7 +32,7 @@ public class Multiplayer : MonoBehaviour {
     }
     IEnumerator update_key() {
         if (key != null) {
-            UnityWebRequest key = UnityWebRequest.Post("https://game-server.example:43015/update.lithp", "key=" + this.key + "&x=" + rb.position.x + "&y=" + rb.position.y + "&z=" + rb.position.z + "&a=" + rb2.rotation.eulerAngles.x + "&p=" + rb2.rotation.eulerAngles.y + "&t=" + System.DateTimeOffset.Now.ToUnixTimeMilliseconds());
+            UnityWebRequest key = UnityWebRequest.Post(server + "/update.lithp", "key=" + this.key + "&x=" + rb.position.x + "&y=" + rb.position.y + "&z=" + rb.position.z + "&a=" + rb2.rotation.eulerAngles.x + "&p=" + rb2.rotation.eulerAngles.y + "&t=" + System.DateTimeOffset.Now.ToUnixTimeMilliseconds());
             yield return key.SendWebRequest();
             if (key.isNetworkError || key.responseCode != 200)
                 Application.Quit();
@@ -39,7 +40,7 @@ public class Multiplayer : MonoBehaviour {
     }
     IEnumerator update_users() {
         if (key != null) {
-            UnityWebRequest key = UnityWebRequest.Post("https://game-server.example:43015/data.lithp", "key=" + this.key);
+            UnityWebRequest key = UnityWebRequest.Post(server + "/data.lithp", "key=" + this.key);
             yield return key.SendWebRequest();
             if (key.isNetworkError || key.responseCode != 200)
                 Application.Quit();
