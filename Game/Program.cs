@@ -41,8 +41,10 @@ public static class Program {
                 else if (Enum.TryParse(w, out KeyCode k))
                     Input.keys.Add(k);
             Input.mouse = [.. mouse, 0, 0];
-            foreach (var b in all)
+            foreach (var b in all) {
                 b.SendMessage("Update");
+                b.SendMessage("FixedUpdate");
+            }
             body.velocity.y -= 9.81f * Time.deltaTime;
             body.position += body.velocity * Time.deltaTime;
             if (body.position.y <= 0) {

@@ -5,8 +5,12 @@ public class Movement : MonoBehaviour {
     public float jump = 50f;
     public Rigidbody rb;
     public Rigidbody rb2;
+    bool space;
     // Update is called once per frame
     void Update() {
+        space = Input.GetKeyDown(KeyCode.Space) || space && Input.GetKey(KeyCode.Space);
+    }
+    void FixedUpdate() {
         float x = speed;
         if (Input.GetKey(KeyCode.W) && Input.GetKey(KeyCode.D))
             x /= 2;
@@ -26,7 +30,8 @@ public class Movement : MonoBehaviour {
             rb.AddRelativeForce(new Vector3(x, 0, 0));
     }
     private void OnCollisionStay(Collision collision) {
-        if (Input.GetKeyDown(KeyCode.Space) && collision.gameObject.GetInstanceID() == rb2.gameObject.GetInstanceID() && collision.GetContact(0).thisCollider.gameObject.GetInstanceID() == rb.gameObject.GetInstanceID()) {
+        if (space && collision.gameObject.GetInstanceID() == rb2.gameObject.GetInstanceID() && collision.GetContact(0).thisCollider.gameObject.GetInstanceID() == rb.gameObject.GetInstanceID()) {
+            space = false;
             rb.AddRelativeForce(new Vector3(0, jump, 0));
         }
     }

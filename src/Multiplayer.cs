@@ -32,7 +32,7 @@ public class Multiplayer : MonoBehaviour {
     }
     IEnumerator update_key() {
         if (key != null) {
-            UnityWebRequest key = UnityWebRequest.Post(server + "/update.lithp", "key=" + this.key + "&x=" + rb.position.x + "&y=" + rb.position.y + "&z=" + rb.position.z + "&a=" + rb2.rotation.eulerAngles.x + "&p=" + rb2.rotation.eulerAngles.y + "&t=" + System.DateTimeOffset.Now.ToUnixTimeMilliseconds());
+            UnityWebRequest key = UnityWebRequest.Post(server + "/update.lithp", System.FormattableString.Invariant($"key={this.key}&x={rb.position.x}&y={rb.position.y}&z={rb.position.z}&a={rb2.rotation.eulerAngles.x}&p={rb2.rotation.eulerAngles.y}&t={System.DateTimeOffset.Now.ToUnixTimeMilliseconds()}"));
             yield return key.SendWebRequest();
             if (key.isNetworkError || key.responseCode != 200)
                 Application.Quit();
@@ -49,6 +49,7 @@ public class Multiplayer : MonoBehaviour {
             var kvp = regex.Matches(players);
             string removegroup;
             string[] players2 = new string[kvp.Count];
+            var c = System.Globalization.CultureInfo.InvariantCulture;
             for (int i = 0; i < kvp.Count; ++i) {
                 removegroup = kvp[i].Groups[1].Value;
                 string name = new Regex("^(.+)'").Match(removegroup).Groups[1].Value;
@@ -65,12 +66,12 @@ public class Multiplayer : MonoBehaviour {
                 }
                 else
                     player = GameObject.Find(name);
-                player.transform.position = new Vector3(float.Parse(x), float.Parse(y), float.Parse(z));
-                player.transform.rotation = Quaternion.Euler(0, float.Parse(p), 0);
+                player.transform.position = new Vector3(float.Parse(x, c), float.Parse(y, c), float.Parse(z, c));
+                player.transform.rotation = Quaternion.Euler(0, float.Parse(p, c), 0);
                 Component[] player2 = player.GetComponentsInChildren(typeof(Component));
                 foreach (Component player3 in player2)
                     if (player3.name.Contains("Eye"))
-                        player3.transform.rotation = Quaternion.Euler(float.Parse(a), float.Parse(p), 0);
+                        player3.transform.rotation = Quaternion.Euler(float.Parse(a, c), float.Parse(p, c), 0);
                 players2[i] = name;
                 if (!players3.ContainsKey(name))
                     players3.Add(name, System.DateTimeOffset.Now.ToUnixTimeSeconds());

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: what the game's scripts and the start use.
+// Stand-in for the Unity engine.
 namespace UnityEngine;
 
 using System.Collections;
@@ -9,15 +9,15 @@ public enum KeyCode { W, A, S, D, Space, Escape }
 public enum CursorLockMode { None, Locked }
 
 public static class Input {
-    public static HashSet<KeyCode> keys = [], last = [];
-    public static float[] mouse = [0, 0];
+    public static HashSet<KeyCode> keys, last;
+    public static float[] mouse;
     public static bool GetKey(KeyCode k) => keys.Contains(k);
     public static bool GetKeyDown(KeyCode k) => GetKey(k) && !last.Contains(k);
     public static float GetAxis(string a) => mouse[a == "Mouse X" ? 0 : 1];
 }
 
 public static class Cursor {
-    public static bool visible = true;
+    public static bool visible;
     public static CursorLockMode lockState;
 }
 

@@ -1,4 +1,7 @@
-// Tests: a job each, through Program.Main, against the server stand-in.
+// Tests: a job each, through the start.
+using System;
+using System.Globalization;
+using System.IO;
 using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
@@ -35,7 +38,6 @@ public class Tests {
 
     [Fact]
     public void Jump() {
-        // A second Space in the air would have lifted the body to 0.06.
         Assert.StartsWith("player (0.00, 0.04, 0.00)", Play("Space\n\nSpace\n\n")[3]);
     }
 
@@ -50,13 +52,15 @@ public class Tests {
 
     [Fact]
     public void ShareOwnPosition() {
+        CultureInfo.CurrentCulture = new("de-DE");
         Play("W\nW\nW\nW\nW\n");
         Assert.Matches(@"\w{10}'0`0#0\.\d+/0:0;", Ask("/data.lithp", "key=" + Ask("/join", "")));
     }
 
     [Fact]
     public void SeeOtherPlayers() {
-        Ask("/update.lithp", $"key={Ask("/join", "")}&x=1&y=2&z=3&a=10&p=20&t=0");
-        Assert.Contains(" (1.00, 2.00, 3.00) eye (10.00, 20.00, 0.00)", Play("\n\n\n")[^1]);
+        CultureInfo.CurrentCulture = new("de-DE");
+        Ask("/update.lithp", $"key={Ask("/join", "")}&x=1.5&y=2&z=3&a=10&p=20&t=0");
+        Assert.Contains(" (1,50, 2,00, 3,00) eye (10,00, 20,00, 0,00)", Play("\n\n\n")[^1]);
     }
 }

@@ -1,13 +1,12 @@
-// Stand-in for the game's server: keeps the players in memory and answers the game's four requests.
+// Stand-in for the game's server, with the players in memory.
 using System.Net;
 using System.Web;
 
 public static class GameServer {
     static Dictionary<string, (string name, string pos, DateTime heard)> players = [];
 
-    public static Task Main(string[] args) => Run(args.Length > 0 ? args[0] : "http://localhost:43015/");
+    public static Task Main() => Run("http://localhost:43015/");
 
-    // Returns once listening.
     public static async Task Run(string prefix) {
         var l = new HttpListener();
         l.Prefixes.Add(prefix);
