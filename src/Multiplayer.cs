@@ -20,7 +20,7 @@ public class Multiplayer : MonoBehaviour {
     IEnumerator get_key() {
         UnityWebRequest ver = UnityWebRequest.Get(server + "/ver.txt");
         yield return ver.SendWebRequest();
-        if (ver.downloadHandler.text.ToString() != "13")
+        if (ver.downloadHandler.text != "13")
             Application.Quit();
         UnityWebRequest key = UnityWebRequest.Get(server + "/join");
         yield return key.SendWebRequest();
@@ -60,7 +60,7 @@ public class Multiplayer : MonoBehaviour {
                 string p = new Regex(":(.+)$").Match(removegroup).Groups[1].Value;
                 GameObject player;
                 if (GameObject.Find(name) == null) {
-                    player = Instantiate(user) as GameObject;
+                    player = Instantiate(user);
                     player.SetActive(true);
                     player.name = name;
                 }
