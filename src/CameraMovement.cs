@@ -12,12 +12,12 @@ public class CameraMovement : MonoBehaviour {
 
     // Update is called once per frame
     void Update() {
-        float x17 = Quaternion.Euler(rb.rotation.x - y / 20, 0, 0).eulerAngles.x;
-        if (x17 > 50 && x17 < 195)
-            x17 = 50;
-        if (x17 < 340 && x17 > 195)
-            x17 = 340;
-        rb.MoveRotation(Quaternion.Euler(x17, rb.rotation.y + x / 20, rb.rotation.z));
+        float pitch = Quaternion.Euler(rb.rotation.x - y / 20, 0, 0).eulerAngles.x;
+        if (pitch > 50 && pitch < 195)
+            pitch = 50;
+        if (pitch < 340 && pitch > 195)
+            pitch = 340;
+        rb.MoveRotation(Quaternion.Euler(pitch, rb.rotation.y + x / 20, rb.rotation.z));
         rb2.MoveRotation(Quaternion.Euler(rb2.rotation.x, rb2.rotation.y + x / 20, rb2.rotation.z));
         x += Input.GetAxis("Mouse X");
         y += Input.GetAxis("Mouse Y");
